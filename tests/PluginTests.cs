@@ -122,6 +122,7 @@ public class PluginTests
     {
         ItemDrop.ItemData soup = Item("Soup", 15, 15);
         Spawn(soup);
+        Spawn(soup);
         Assert.Equal((18f, 18f, 10f), (soup.m_shared.m_food, soup.m_shared.m_foodStamina, soup.m_shared.m_foodBurnTime));
     }
 
@@ -137,7 +138,7 @@ public class PluginTests
         player.m_foods.Clear();
         ItemDrop.ItemData eatenBefore = Item("Stew", 20, 20);
         player.ConsumeItem(eatenBefore);
-        ItemDrop.ItemData meat = Item("Cooked meat", 30, 10), honey = Item("Honey", 8, 35), mead = Item("Mead", 0, 0);
+        ItemDrop.ItemData meat = Item("Boar jerky", 30, 10), honey = Item("Blueberries", 8, 35), mead = Item("Mead", 0, 0);
         player.ConsumeItem(meat);
         player.ConsumeItem(honey);
         player.ConsumeItem(mead);

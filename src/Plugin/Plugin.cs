@@ -254,7 +254,7 @@ namespace FoodBalancing
 
                     if (!alreadyEaten)
                     {
-                        foreach (var inhaledBalancedFoodItems in PlayersEatenFood[__instance])
+                        foreach (var inhaledBalancedFoodItems in PlayersEatenFood.Values.SelectMany(eatenFood => eatenFood))
                         {
                             if (inhaledBalancedFoodItems != null)
                             {
