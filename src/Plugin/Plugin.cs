@@ -269,9 +269,7 @@ namespace FoodBalancing
 
                     if (!alreadyEaten)
                     {
-                        List<ItemDrop.ItemData> temp = PlayersEatenFood[__instance];
-                        temp.Add(item);
-                        PlayersEatenFood[__instance] = temp;
+                        PlayersEatenFood[__instance].Add(item);
                         item.m_shared.m_foodBurnTime = 10f;
 
                         if (!((item.m_shared.m_food - item.m_shared.m_food * 0.1f) > item.m_shared.m_foodStamina))
