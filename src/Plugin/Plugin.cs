@@ -170,7 +170,7 @@ namespace FoodBalancing
         }
 
         [HarmonyPatch(typeof(Character), "ApplyDamage")]
-        class dodgeChance
+        class ApplyBuffsToDamage
         {
             private static void Prefix(Player __instance, ref HitData hit)
             {
