@@ -254,11 +254,11 @@ namespace FoodBalancing
 
                     if (!alreadyEaten)
                     {
-                        foreach (var inhaledBalancedFoodItems in PlayersEatenFood.Values.SelectMany(eatenFood => eatenFood))
+                        foreach (var eatenFoodItem in PlayersEatenFood.Values.SelectMany(eatenFood => eatenFood))
                         {
-                            if (inhaledBalancedFoodItems != null)
+                            if (eatenFoodItem != null)
                             {
-                                if (inhaledBalancedFoodItems.m_shared.m_name == item.m_shared.m_name)
+                                if (eatenFoodItem.m_shared.m_name == item.m_shared.m_name)
                                 {
                                     alreadyEaten = true;
                                 }
