@@ -138,14 +138,14 @@ public class PluginTests
         player.m_foods.Clear();
         ItemDrop.ItemData eatenBefore = Item("Stew", 20, 20);
         player.ConsumeItem(eatenBefore);
-        ItemDrop.ItemData meat = Item("Boar jerky", 30, 10), honey = Item("Blueberries", 8, 35), mead = Item("Mead", 0, 0);
-        player.ConsumeItem(meat);
-        player.ConsumeItem(honey);
+        ItemDrop.ItemData jerky = Item("Boar jerky", 30, 10), blueberries = Item("Blueberries", 8, 35), mead = Item("Mead", 0, 0);
+        player.ConsumeItem(jerky);
+        player.ConsumeItem(blueberries);
         player.ConsumeItem(mead);
         Assert.Equal((15f, 15f), (inStomach.m_shared.m_food, inStomach.m_shared.m_foodStamina));
         Assert.Equal((20f, 20f), (eatenBefore.m_shared.m_food, eatenBefore.m_shared.m_foodStamina));
-        Assert.Equal((30f, 10f, 10f), (meat.m_shared.m_food, meat.m_shared.m_foodStamina, meat.m_shared.m_foodBurnTime));
-        Assert.Equal((8f, 35f, 10f), (honey.m_shared.m_food, honey.m_shared.m_foodStamina, honey.m_shared.m_foodBurnTime));
+        Assert.Equal((30f, 10f, 10f), (jerky.m_shared.m_food, jerky.m_shared.m_foodStamina, jerky.m_shared.m_foodBurnTime));
+        Assert.Equal((8f, 35f, 10f), (blueberries.m_shared.m_food, blueberries.m_shared.m_foodStamina, blueberries.m_shared.m_foodBurnTime));
         Assert.Equal(0f, mead.m_shared.m_foodBurnTime);
     }
 }
